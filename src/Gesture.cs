@@ -113,7 +113,7 @@ public class Gesture
                 return new Vector3(-palmNormal.x, palmNormal.y, palmNormal.z);
 
             case GestureName.palm_up:
-                return new Vector3(-palmNormal.x, -palmNormal.y, palmNormal.z);
+                return new Vector3(-palmNormal.x, palmNormal.y, palmNormal.z);
 
             case GestureName.punch_down:
                 return -palmNormal;
