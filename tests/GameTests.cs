@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -74,12 +75,15 @@ public class GameTests
         var menu = Find<MenuMaster>();
         Do("1 Thumb Middle Ring Pinky");
         Assert.True(menu.loadFill.fillAmount > 0.5f);
-        Do("0.1", "1 Thumb Ring Pinky", "0.1");
+        Do("0.1");
         Assert.Equal("Menu", Scene);
         Assert.Equal(Vector3.one, menu.play.rectTransform.localScale);
+        Assert.Equal(Color.white, menu.credits.color);
+        Assert.Equal(0, menu.loadFill.fillAmount);
+        Do("1 Thumb Ring Pinky", "0.1");
+        Assert.Equal("Menu", Scene);
         Assert.Equal(Vector3.one, menu.credits.rectTransform.localScale);
         Assert.Equal(Color.white, menu.play.color);
-        Assert.Equal(Color.white, menu.credits.color);
         Assert.Equal(0, menu.loadFill.fillAmount);
 
         Open("Credits");
@@ -147,6 +151,27 @@ public class GameTests
         Assert.DoesNotContain("not perpendicular", log.ToString());
         Near(Shown(G.palm_up).GetPlayerIndexDirection().normalized, player.up);
         Assert.Equal("battle song", Music.clip.name);
+    }
+
+    [Fact]
+    public void ReactionTimeShrinksEachRoundToItsFloor()
+    {
+        Open("Main Scene");
+        GameMaster.Instance.OpenBattle(new[] { G.peace, G.peace, G.peace });
+        var battle = Find<BattleMaster>();
+        battle.maxReactionWaitTime = 2;
+        battle.minReactionWaitTime = 1;
+        battle.reactionTimeAccelRate = 0.25f;
+        int Count(string line) => Regex.Matches(log.ToString(), line).Count;
+        void UntilShown(int round) { for (int i = 0; i < 200 && Count("Enemy gesture") < round; i++) Do("0.02 Thumb"); }
+        UntilShown(1);
+        Do("0.5 Thumb Ring Pinky");
+        UntilShown(2);
+        Do("1 Thumb", "0.3 Thumb Ring Pinky"); // answered 0.75 s into the round: within the floor of 1 s
+        UntilShown(3);
+        Do("1.5 Thumb"); // 1.25 s: past the floor, though the first round allowed 2 s
+        Assert.Equal(2, Count("Correct Gesture"));
+        Assert.Contains("Wrong Gesture", log.ToString());
     }
 
     [Fact]
