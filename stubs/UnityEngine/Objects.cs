@@ -241,7 +241,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
+        internal static float time;
         public static float deltaTime { get; internal set; }
     }
 

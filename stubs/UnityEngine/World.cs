@@ -12,9 +12,6 @@ namespace UnityEngine
     // The host's side: what the engine's player loop and editor do.
     public static class EngineHost
     {
-        public const int FramesPerSecond = 60;
-        public const float FixedStep = 0.02f;
-
         // A scene is built by code that the host registers under its name.
         public static void RegisterScene(string name, Action build) => World.scenes[name] = build;
 
@@ -35,7 +32,7 @@ namespace UnityEngine
         // Advances the world frame by frame, without sleeping.
         public static void Run(float seconds)
         {
-            for (int n = (int)Math.Round(seconds * FramesPerSecond); n > 0; n--) World.Frame();
+            for (int n = (int)Math.Round(seconds * World.FramesPerSecond); n > 0; n--) World.Frame();
         }
 
         // Empties the world (objects, input, time), so that a test starts afresh.
@@ -54,6 +51,8 @@ namespace UnityEngine
 
     static class World
     {
+        internal const int FramesPerSecond = 60;
+        const float FixedStep = 0.02f;
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -123,14 +122,14 @@ namespace UnityEngine
         {
             frame++;
             Input.NextFrame();
-            Time.time = (float)frame / EngineHost.FramesPerSecond;
-            while ((fixedSteps + 1) * EngineHost.FixedStep <= Time.time + 1e-5f)
+            Time.time = (float)frame / FramesPerSecond;
+            while ((fixedSteps + 1) * FixedStep <= Time.time + 1e-5f)
             {
                 fixedSteps++;
-                Time.deltaTime = EngineHost.FixedStep;
+                Time.deltaTime = FixedStep;
                 Resume(c => c.routine.Current is WaitForFixedUpdate);
             }
-            Time.deltaTime = 1f / EngineHost.FramesPerSecond;
+            Time.deltaTime = 1f / FramesPerSecond;
             foreach (var b in Behaviours().Where(b => !b.started))
                 if (b.Alive)
                 {
