@@ -42,9 +42,10 @@ namespace UnityEngine
                 for (var type = component.GetType(); type != typeof(object); type = type.BaseType)
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (field.GetValue(component) is Object o && map.TryGetValue(o, out var mapped))
+                        var value = field.GetValue(component);
+                        if (value is Object o && map.TryGetValue(o, out var mapped))
                             field.SetValue(component, mapped);
-                        else if (field.GetValue(component) is Object[] array)
+                        else if (value is Object[] array)
                         {
                             var copied = (Object[])array.Clone();
                             for (int i = 0; i < copied.Length; i++)
