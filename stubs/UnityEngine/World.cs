@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the world's life cycle (scenes, frames, messages, coroutines) in
-// simulated time, run by the host through EngineHost.
+// simulated time, run by the host through EngineHost. Awake is not held back for inactive objects,
+// and a script's exception is written to standard error.
 using System;
 using System.Collections;
 using System.Collections.Generic;
