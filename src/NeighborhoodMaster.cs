@@ -39,6 +39,7 @@ public class NeighborhoodMaster : MonoBehaviour
         if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         else
         {
@@ -73,7 +74,7 @@ public class NeighborhoodMaster : MonoBehaviour
     void Update()
     {
         // On Game Start
-        if (Input.GetButtonDown("Thumb") && GameMaster.Instance.currentState == GameMaster.GameState.neighborhood && currentCharacter.isAvailable)
+        if (Input.GetButtonDown("Thumb") && GameMaster.Instance.currentState == GameMaster.GameState.neighborhood && currentCharacter != null && currentCharacter.isAvailable)
         {
             CallNeighbor();
         }

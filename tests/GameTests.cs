@@ -106,6 +106,10 @@ public class GameTests
         Do("6");
         Assert.Contains("Ignored", log.ToString());
         Assert.Single(Object.FindObjectsOfType<Character>(), c => c.isActive);
+        // Loaded again, the scene's second master leaves and makes no characters of its own.
+        int characters = Object.FindObjectsOfType<Character>().Length;
+        SceneManager.LoadScene("Main Scene", LoadSceneMode.Additive);
+        Assert.Equal(characters, Object.FindObjectsOfType<Character>().Length);
     }
 
     [Fact]
