@@ -24,7 +24,7 @@ public class AIHandControllerDebugger : MonoBehaviour
     /// 0.7 blend BattleMaster passes to SetNormal.
     /// </summary>
     [ContextMenu("Test gestures")]
-    void TesteGestures () {
+    void TestGestures () {
         StartCoroutine(TestGesturesCoroutine());
     }
     IEnumerator TestGesturesCoroutine () {
