@@ -18,7 +18,7 @@ public class BattleMaster : MonoBehaviour
     public float maxReactionWaitTime = 3f;
     public float minReactionWaitTime = 1.5f;
     public float reactionTimeAccelRate = 0.95f;    
-    float curReactionCount;
+    float curReactionWaitTime;
     
     public Gesture currentGesture;
     int currentGestureIndex;
@@ -53,7 +53,7 @@ public class BattleMaster : MonoBehaviour
         StartBattle();
     }
     public void StartBattle () {
-        curReactionCount = maxReactionWaitTime;
+        curReactionWaitTime = maxReactionWaitTime;
         AudioMaster.ResetCorrectHandPitch();
         StartCoroutine(StartRound());
     }
@@ -86,7 +86,7 @@ public class BattleMaster : MonoBehaviour
         Gesture answerGesture = null;
         // After WaitForFixedUpdate, Time.deltaTime is the fixed timestep, so the limit is measured
         // in physics steps.
-        while (timeCounter < curReactionCount) {
+        while (timeCounter < curReactionWaitTime) {
             yield return new WaitForFixedUpdate();
             timeCounter += Time.deltaTime;
             answerGesture = ReadAnswerGesture();
@@ -122,15 +122,14 @@ public class BattleMaster : MonoBehaviour
         }
         
         //Count reaction time
-        curReactionCount = Mathf.Max(curReactionCount * reactionTimeAccelRate, minReactionWaitTime);
+        curReactionWaitTime = Mathf.Max(curReactionWaitTime * reactionTimeAccelRate, minReactionWaitTime);
     }
     public Gesture ReadAnswerGesture () {
-        Gesture answerGesture = GestureManager.ReadAnswerGesture(currentGesture, playerHand.fingersOut);
-        return answerGesture;
+        return GestureManager.ReadAnswerGesture(currentGesture, playerHand.fingersOut);
     }
 
-    IEnumerator WaitToClose (bool closeBool) {
+    IEnumerator WaitToClose (bool victory) {
         yield return new WaitForSeconds(1f);
-        GameMaster.Instance.CloseBattle(closeBool);
+        GameMaster.Instance.CloseBattle(victory);
     }
 }
