@@ -48,12 +48,12 @@ public class Character : MonoBehaviour
         walkSequence = DOTween.Sequence();
         for (int i = 0; i < stepsNumber * 2; i++)
         {
-            walkSequence.Append(transform.DORotate((float)direction * Vector3.forward * walkAngle, 0.5f)); //Rotate character
+            walkSequence.Append(transform.DORotate(direction * Vector3.forward * walkAngle, 0.5f)); //Rotate character
             walkSequence.Join(transform.DOMoveX(stepDistance, 0.5f).SetRelative()); //Start moving horizontally
             // The relative yoyo goes up and back, so there is no net vertical drift per step.
             walkSequence.Join(transform.DOMoveY(0.25f, 0.25f).SetRelative().SetLoops(2, LoopType.Yoyo)); //Start moving vertically, take a step
             walkSequence.AppendCallback(() => { AudioMaster.PlayStepClip(); });
-            walkSequence.Append(transform.DORotate((float)-direction * Vector3.forward * walkAngle, 0.4f)); //Rotate character
+            walkSequence.Append(transform.DORotate(-direction * Vector3.forward * walkAngle, 0.4f)); //Rotate character
             walkSequence.Join(transform.DOMoveY(0.25f, 0.2f).SetRelative().SetLoops(2, LoopType.Yoyo)); //Start moving vertically, take a step
             walkSequence.AppendCallback(() => { AudioMaster.PlayStepClip(); });
         }
@@ -92,11 +92,11 @@ public class Character : MonoBehaviour
             if (Vector3.Distance(currentPosition, finalPosition) < Mathf.Abs(stepDistance)) {
                 break;
             }
-            walkSequence.Append(transform.DORotate((float)direction * Vector3.forward * walkAngle, 0.5f)); //Rotate character
+            walkSequence.Append(transform.DORotate(direction * Vector3.forward * walkAngle, 0.5f)); //Rotate character
             walkSequence.Join(transform.DOMoveX(stepDistance, 0.5f).SetRelative()); //Start moving horizontally
             walkSequence.Join(transform.DOMoveY(0.25f, 0.25f).SetRelative().SetLoops(2, LoopType.Yoyo)); //Start moving vertically, take a step
             walkSequence.AppendCallback(() => { AudioMaster.PlayStepClip(); });
-            walkSequence.Append(transform.DORotate((float)-direction * Vector3.forward * walkAngle, 0.4f)); //Rotate character
+            walkSequence.Append(transform.DORotate(-direction * Vector3.forward * walkAngle, 0.4f)); //Rotate character
             walkSequence.Join(transform.DOMoveY(0.25f, 0.2f).SetRelative().SetLoops(2, LoopType.Yoyo)); //Start moving vertically, take a step
             walkSequence.AppendCallback(() => { AudioMaster.PlayStepClip(); });
         
