@@ -17,11 +17,11 @@ public class AIHandControllerDebugger : MonoBehaviour
     }
     [ContextMenu("Set normal")]
     void SetNormal () {
-        GetComponent<AIHandController>().SetNormal(normal, indexDirection, 0.7f);
+        GetComponent<AIHandController>().SetNormal(normal, indexDirection, HandController.ROTATION_DURATION);
     }
     /// <summary>
     /// Needs play mode, since it runs as a coroutine. Each gesture is held 0.8 s, using the same
-    /// 0.7 blend BattleMaster passes to SetNormal.
+    /// rotation duration BattleMaster passes to SetNormal.
     /// </summary>
     [ContextMenu("Test gestures")]
     void TestGestures () {
@@ -35,7 +35,7 @@ public class AIHandControllerDebugger : MonoBehaviour
         {
             Debug.Log("testing gesture: " + GestureManager.gestures[i].gestureName);
             aiHandController.SetFingersOut(GestureManager.gestures[i].fingersOut);
-            aiHandController.SetNormal(GestureManager.gestures[i].palmNormal, GestureManager.gestures[i].indexDirection, 0.7f);
+            aiHandController.SetNormal(GestureManager.gestures[i].palmNormal, GestureManager.gestures[i].indexDirection, HandController.ROTATION_DURATION);
             yield return new WaitForSeconds(0.8f);
         }
     }

@@ -76,7 +76,7 @@ public class BattleMaster : MonoBehaviour
 
         //Set Ai Hand gesture
         aiHand.SetFingersOut(currentGesture.fingersOut);
-        aiHand.SetNormal(currentGesture.palmNormal, currentGesture.indexDirection, 0.7f);
+        aiHand.SetNormal(currentGesture.palmNormal, currentGesture.indexDirection, HandController.ROTATION_DURATION);
         Debug.Log("Enemy gesture: " + currentGesture.gestureName + ", direction: " + currentGesture.indexDirection + ", palm: " + currentGesture.palmNormal);
         
         yield return new WaitForSeconds(0.25f);
@@ -101,7 +101,7 @@ public class BattleMaster : MonoBehaviour
             Debug.Log("Correct Gesture: " + answerGesture.gestureName + ", direction: " + answerGesture.GetPlayerIndexDirection() + ", palm: " + answerGesture.GetPlayerPalmDirection());
             // Snaps the player hand to the matched gesture's pose and holds it 0.7 s before the
             // feedback.
-            playerHand.SetNormal(answerGesture.GetPlayerPalmDirection(), answerGesture.GetPlayerIndexDirection(), 0.7f);
+            playerHand.SetNormal(answerGesture.GetPlayerPalmDirection(), answerGesture.GetPlayerIndexDirection(), HandController.ROTATION_DURATION);
             yield return new WaitForSeconds(0.7f);
             AudioMaster.PlayCorrectHandClip(currentGestureIndex);
             actionLines.ShowLines(true);
